@@ -14,6 +14,7 @@ namespace GoldenEye.Model
    using System.Xml.Linq;
 
    using GoldenEye.Common;
+   using Common = GoldenEye.Common;
    using GoldenEye.Model.Interface;
    using GoldenEye.Model.LegacyXmlTCC;
    using GoldenEye.Unmanaged;
@@ -30,7 +31,7 @@ namespace GoldenEye.Model
       private int fMacroCount;
       private ObservableCollection<IUINodeDataModel> fLoadedUnresolvedTreeNodes;
       private bool isSmartNamingAndIndexingEnabled = true;
-      private Dictionary<string, string> fTopcatTcxIdMacro;
+      private Dictionary<string, string> fTopcatTcxIdMacro = new Dictionary<string, string>();
       private int fMaxDepthForSearchingUITree = 10;
       private bool fUseLegacyControlIDFormat = true;
 

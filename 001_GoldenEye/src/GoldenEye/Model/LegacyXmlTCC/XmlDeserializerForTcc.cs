@@ -76,9 +76,8 @@ namespace GoldenEye.Model.LegacyXmlTCC
 
                         if (!PropertyValidator.ValidationForLoad(nodeIDValue))
                         {
-                            // This exception is itself caught below and rethrown as the general
-                            // invalid-file error, so its specific message never reaches the
-                            // caller.
+                            // The catch below lets this exception through, so its own message
+                            // reaches the caller.
                             resources.Clear();
                             throw new GoldenEyeException(Resources.MessageOnLoadFailedWithInvalidCharacters);
                         }
@@ -87,7 +86,7 @@ namespace GoldenEye.Model.LegacyXmlTCC
                     }
                 }
             }
-            catch (Exception)
+            catch (Exception exception) when (!(exception is GoldenEyeException))
             {
                 throw new GoldenEyeException(Resources.MessageOnLoadInvalidFile);
             }

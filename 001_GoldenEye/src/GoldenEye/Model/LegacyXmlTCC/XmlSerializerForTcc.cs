@@ -79,12 +79,11 @@ namespace GoldenEye.Model.LegacyXmlTCC
             contextElement.Add(resourcesElement);
 
             var value = contextElement.Value;
-            // Value covers only text content, not attributes. Setting Value replaces all child
-            // elements with plain text, so the resource elements are lost whenever an invalid
-            // character is found.
+            // Value covers only text content, not attributes. The invalid characters are removed
+            // from each text node, so the resource elements stay.
             if (!IsValidXmlString(value))
             {
-                contextElement.Value = RemoveInvalidXmlChars(value);
+                contextElement.DescendantNodes().OfType<XText>().ToList().ForEach(text => text.Value = RemoveInvalidXmlChars(text.Value));
             }
 
             var xml = contextElement.ToString();

@@ -1,0 +1,12 @@
+namespace GoldenEye.Common
+{
+    using System;
+
+    public class GoldenEyeException : Exception
+    {
+        public GoldenEyeException(string message)
+            : base(message)
+        {
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace GoldenEye.Unmanaged
+{
+    public enum CaptureMode
+    {
+        None,
+        Managed,
+        Unmanaged
+    }
+}
