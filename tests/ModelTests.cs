@@ -159,6 +159,7 @@ namespace GoldenEye.Tests
 
             Assert.Equal("OkButton1", secondOk.TcxID);
             Assert.Equal(1, secondOk.Index);
+            Assert.Equal(0, this.model.DuplicateNodeCount);
         }
 
         [Fact]

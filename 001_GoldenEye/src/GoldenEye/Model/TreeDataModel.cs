@@ -210,6 +210,7 @@ namespace GoldenEye.Model
          {
             this.MessageAndAddDuplicateNodesLabel();
             this.MessageAndAddIndexes(true);
+            this.CheckForDuplicateTcxIDs();
          }
       }
 
