@@ -6,7 +6,7 @@ namespace interop.UIAutomationCore {
     /// Only the members listed here are declared, in vtable order. Inserting, removing or
     /// reordering members shifts every later COM slot and calls the wrong native method.
     /// </summary>
-    [Guid("30CBE57D-D9D0-452A-AB13-7AC5AC4825EE"), TypeIdentifier, ComImport, InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
+    [Guid("30CBE57D-D9D0-452A-AB13-7AC5AC4825EE"), ComImport, InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
     public interface IUIAutomation {
         /// <summary>
         /// The native call returns a nonzero int when both elements refer to the same control, and
@@ -30,10 +30,10 @@ namespace interop.UIAutomationCore {
     }
 
     /// <summary>
-    /// Interop type identity comes from the Guid and TypeIdentifier attributes, which allows it to
-    /// match the same COM interface defined in another assembly.
+    /// Interop type identity comes from the Guid attribute: the COM object is cast to it through
+    /// QueryInterface. Other assemblies use these types from GoldenEye.Model.
     /// </summary>
-    [Guid("D22108AA-8AC5-49A5-837B-37BBB3D7591E"), ComImport, TypeIdentifier, InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
+    [Guid("D22108AA-8AC5-49A5-837B-37BBB3D7591E"), ComImport, InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
     public interface IUIAutomationElement {
         /// <summary>
         /// Returns the runtime ID as an int array. Any stored string form must be built from it.
@@ -58,16 +58,25 @@ namespace interop.UIAutomationCore {
         }
     }
 
-    [ComImport, InterfaceType(ComInterfaceType.InterfaceIsIUnknown), Guid("4042C624-389C-4AFC-A630-9DF854A541FC"), TypeIdentifier]
+    [ComImport, InterfaceType(ComInterfaceType.InterfaceIsIUnknown), Guid("4042C624-389C-4AFC-A630-9DF854A541FC")]
     public interface IUIAutomationTreeWalker {
         [return: MarshalAs(UnmanagedType.Interface)]
         IUIAutomationElement GetParentElement([In, MarshalAs(UnmanagedType.Interface)] IUIAutomationElement element);
+
+        [return: MarshalAs(UnmanagedType.Interface)]
+        IUIAutomationElement GetFirstChildElement([In, MarshalAs(UnmanagedType.Interface)] IUIAutomationElement element);
+
+        [return: MarshalAs(UnmanagedType.Interface)]
+        IUIAutomationElement GetLastChildElement([In, MarshalAs(UnmanagedType.Interface)] IUIAutomationElement element);
+
+        [return: MarshalAs(UnmanagedType.Interface)]
+        IUIAutomationElement GetNextSiblingElement([In, MarshalAs(UnmanagedType.Interface)] IUIAutomationElement element);
     }
 
     /// <summary>
     /// Sequential layout, so x comes before y to match the native POINT struct of two 32-bit ints.
     /// </summary>
-    [TypeIdentifier("944de083-8fb8-45cf-bcb7-c477acb2f897", "interop.UIAutomationCore.tagPOINT"), StructLayout(LayoutKind.Sequential, Pack = 4)]
+    [StructLayout(LayoutKind.Sequential, Pack = 4)]
     public struct tagPOINT {
         public int x;
         public int y;
