@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using GoldenEye.Common.Log;
 using GoldenEye.ViewModel.Interface;
 
 namespace GoldenEye.View.UITree
