@@ -1,3 +1,6 @@
+// Every TreeDataModel hears the static rename and edit events of all nodes: the tests run one at a time.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 namespace GoldenEye.Tests
 {
     using System;
