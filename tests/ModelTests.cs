@@ -35,7 +35,7 @@ namespace GoldenEye.Tests
 
         private IUINodeDataModel root;
 
-        private static IEnumerable<IUINodeDataModel> All(IUINodeDataModel node)
+        internal static IEnumerable<IUINodeDataModel> All(IUINodeDataModel node)
         {
             return new[] { node }.Concat(node.Children.SelectMany(All));
         }

@@ -1,7 +1,6 @@
 namespace GoldenEye.Tests
 {
     using System;
-    using System.Collections.Generic;
     using System.IO;
     using System.Linq;
     using System.Windows;
@@ -25,11 +24,6 @@ namespace GoldenEye.Tests
             UnmanagedWalker.RegisterIpcChannelService(Automation);
         }
 
-        private static IEnumerable<IUINodeDataModel> All(IUINodeDataModel node)
-        {
-            return new[] { node }.Concat(node.Children.SelectMany(All));
-        }
-
         [Fact]
         public void UnmanagedCaptureWalksTheWindowUnderThePointThroughTheServedWalker()
         {
@@ -39,9 +33,9 @@ namespace GoldenEye.Tests
 
             model.UnmanagedCaptureFromUI(UnmanagedWalker.GetTopLevelWindow(Automation, new System.Drawing.Point(150, 200)), new Point(150, 200));
 
-            Assert.Equal(new[] { "SaveFileWindow", "fileNameEdit", "VerticalScrollBar", "OkText", "ButtonPanelPane", "OkButton", "Ok1_1Button", "CancelButton" }, All(root).Select(n => n.TcxID));
-            Assert.Equal(new[] { "Window", "Edit", "ScrollBar", "Text", "Pane", "Button", "Button", "Button" }, All(root).Select(n => n.ControlType));
-            Assert.All(All(root), n => Assert.Equal("MicrosoftUIAutomationAPI", ((UINodeDataModel)n).CurrentTopCatResource.ProviderType));
+            Assert.Equal(new[] { "SaveFileWindow", "fileNameEdit", "VerticalScrollBar", "OkText", "ButtonPanelPane", "OkButton", "Ok1_1Button", "CancelButton" }, ModelTests.All(root).Select(n => n.TcxID));
+            Assert.Equal(new[] { "Window", "Edit", "ScrollBar", "Text", "Pane", "Button", "Button", "Button" }, ModelTests.All(root).Select(n => n.ControlType));
+            Assert.All(ModelTests.All(root), n => Assert.Equal("MicrosoftUIAutomationAPI", ((UINodeDataModel)n).CurrentTopCatResource.ProviderType));
             Assert.True(root.Children[0].Children[0].HighlightIfDepthHits);
             Assert.True(model.ShowDepthNotification);
             var walker = (IUnmanagedWalker)Activator.GetObject(typeof(IUnmanagedWalker), "ipc://" + Common.UnmanagedWalkerIpcChannelPort + "/" + Constants.UnmanagedWalkerIpcChannelService);

@@ -2,20 +2,19 @@ namespace GoldenEye.Model
 {
     using System.Linq;
 
-    using GoldenEye.Common;
     using GoldenEye.Model.LegacyXmlTCC;
 
     /// <summary>
-    /// Improved format: the control type, then the first search property that holds text, Name
-    /// before AutomationId before ClassName, e.g. "Button_Ok". Duplicates read "Button_Ok",
+    /// Improved format: the control type, then the legacy ID made from the search properties,
+    /// e.g. "Button_Ok". Duplicates read "Button_Ok",
     /// "Button_Ok_2"; indexes "Button_Ok", "Button_Ok_Index1".
     /// </summary>
     public class ReadableIdImproved : IReadableId
     {
         public ReadableIdImproved(ITopCatResource resource)
         {
-            var parts = new[] { resource.ControlType, new[] { resource.Name, resource.AutomationId, resource.ClassName }.FirstOrDefault(s => !string.IsNullOrWhiteSpace(s)) };
-            this.ReadableId = PropertyValidator.ValidationForSaveAndRename(string.Join("_", parts.Where(s => !string.IsNullOrWhiteSpace(s))));
+            var parts = new[] { resource.ControlType ?? string.Empty, new ReadableIdLegacy(resource).ReadableId };
+            this.ReadableId = string.Join("_", parts.Where(s => s.Length > 0));
         }
 
         public ReadableIdImproved(string tcxId)
