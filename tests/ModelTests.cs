@@ -105,6 +105,14 @@ namespace GoldenEye.Tests
             Assert.Equal(new KeyValuePair<string, string>("CancelButton", "${Action}Button"), fresh.MapPropertyResolvedTcxId.Single());
             Assert.Equal(1, fresh.MacroCount);
             Assert.Equal("HelpButton", fresh.LoadedUnresolvedTreeNodes.Single().TcxID);
+
+            // The children of a node whose TcxID was cleared are saved without their container and load again.
+            this.root.TcxID = string.Empty;
+            this.model.SaveGoldenEyeXml(path);
+            var third = new TreeDataModel();
+            this.Capture(third);
+            third.LoadGoldenEyeXml(path);
+            Assert.Empty(third.LoadedUnresolvedTreeNodes);
         }
 
         [Fact]

@@ -57,8 +57,9 @@ namespace GoldenEye.Model.LegacyXmlTCC
                     {
                         var referenceNode = node.XPathSelectElement(string.Format("{0}:ReferenceContainer", "gui"), XmlNamespacesForTcc.NamespaceManager(node));
                         // Removes the "${Context}." prefix written by the serializer, leaving the
-                        // bare parent id. A "Desktop" parent comes through unchanged.
-                        var referenceParentID = referenceNode.Value.Replace("${Context}.", string.Empty);
+                        // bare parent id. A "Desktop" parent comes through unchanged; a resource
+                        // saved without its container has none.
+                        var referenceParentID = referenceNode == null ? null : referenceNode.Value.Replace("${Context}.", string.Empty);
                         var nodeIDValue = node.Attribute(XmlNamespacesForTcc.TcxNamespace + "ID").Value;
                         var nodeIndexNode = node.Attribute(XmlNamespacesForTcc.GuiNamespace + "Index");
                         var nodeIndexValue = nodeIndexNode == null ? "-1" : nodeIndexNode.Value;

@@ -43,7 +43,7 @@ namespace GoldenEye.Model.LegacyXmlTCC
                         {
                             var message = $"ReferenceContainer's ID for {resource.TcxID} is not available.";
                             // Shows a warning and still writes the resource, but without a
-                            // ReferenceContainer element; loading that resource back then fails.
+                            // ReferenceContainer element; it loads back with no parent id.
                             MessageBox.Show(message, "Reference Container", MessageBoxButton.OK, MessageBoxImage.Warning);
                         }
                     }
