@@ -3,6 +3,7 @@ namespace GoldenEye.Tests
     using System;
     using System.IO;
     using System.Linq;
+    using System.Reflection;
     using System.Windows;
 
     using GoldenEye.Common;
@@ -40,6 +41,12 @@ namespace GoldenEye.Tests
             Assert.True(model.ShowDepthNotification);
             var walker = (IUnmanagedWalker)Activator.GetObject(typeof(IUnmanagedWalker), "ipc://" + Common.UnmanagedWalkerIpcChannelPort + "/" + Constants.UnmanagedWalkerIpcChannelService);
             Assert.Equal(7, walker.GetNodeCount());
+
+            // A walker that cannot be reached leaves the window's node alone, after its message.
+            var unreachable = new TreeDataModel();
+            typeof(TreeDataModel).GetProperty("UnmanagedWalkerRemoteObject", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(unreachable, Activator.GetObject(typeof(IUnmanagedWalker), "ipc://" + Common.UnmanagedWalkerIpcChannelPort + "/Missing"));
+            unreachable.UnmanagedCaptureFromUI(UnmanagedWalker.GetTopLevelWindow(Automation, new System.Drawing.Point(150, 200)), new Point(150, 200));
+            Assert.Equal(1, unreachable.TotalNodeCount);
         }
 
         [Fact]

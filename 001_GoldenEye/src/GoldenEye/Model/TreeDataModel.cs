@@ -750,7 +750,11 @@ namespace GoldenEye.Model
 
          uiTreeNode.CurrentTopCatResource.ProviderType = UITechnology.MicrosoftUIAutomationAPI.ToString();
 
-         this.CaptureUIWalkElementsUnmanaged(rootElement, uiAutomationTree, uiTreeNode);
+         // A failed walk has been reported and leaves the root alone.
+         if (uiAutomationTree != null)
+         {
+            this.CaptureUIWalkElementsUnmanaged(rootElement, uiAutomationTree, uiTreeNode);
+         }
 
          this.GenerateReadableTcxIds();
 
