@@ -369,6 +369,9 @@ namespace GoldenEye.Model
                   this.ExtractAndCountMacrosInSearchProperty(loadedResource.AutomationId);
                   this.ExtractAndCountMacrosInSearchProperty(loadedResource.ClassName);
 
+                  // Counted again with the edited resources when the user edits a node.
+                  this.fUpdatedTopcatResource.Add(capturedTopCatResource);
+
                   break;
                }
             }

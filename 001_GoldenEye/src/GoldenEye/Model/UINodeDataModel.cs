@@ -60,8 +60,7 @@ namespace GoldenEye.Model {
             }
             set {
                 CurrentTopCatResource.BoundingRectangle = value;
-                // Raises the notification for Checked, not BoundingRectangle.
-                OnPropertyChanged(() => Checked);
+                OnPropertyChanged(() => BoundingRectangle);
             }
         }
 
