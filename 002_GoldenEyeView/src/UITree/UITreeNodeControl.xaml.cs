@@ -19,11 +19,12 @@ namespace GoldenEye.View.UITree
         {
             if (e.Key == Key.Escape)
             {
+                // Escape discards the edit by resetting the input to the shown identifier, before
+                // the focus moves and the lost-focus handler commits the input.
+                TcxIDInput.Text = TcxIdStatic.Text;
                 checkBox.Focus(); // Prevent warning by IsVisibleChanged event hander below that no element can receive input focus
                 TcxIdStatic.Visibility = Visibility.Visible;
                 TcxIDInput.Visibility = Visibility.Collapsed;
-                // Escape discards the edit by resetting the input to the shown identifier.
-                TcxIDInput.Text = TcxIdStatic.Text;
             }
         }
 
