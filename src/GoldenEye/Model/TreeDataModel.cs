@@ -241,7 +241,7 @@ namespace GoldenEye.Model
             IEnumerable<ITopCatResource> toBeWrittenNodes = this.fAllCapturedTreeNodesTopCatResourcesList.Where(s => s.Checked != false);
             if (!string.IsNullOrEmpty(saveLocation))
             {
-               string result = XmlSerializerForTcc.ReadXml(toBeWrittenNodes);
+               string result = XmlSerializerForTcc.WriteXml(toBeWrittenNodes);
                File.WriteAllText(saveLocation, result);
                fileLength = new FileInfo(saveLocation).Length;
             }

@@ -13,7 +13,7 @@ namespace GoldenEye.Model.LegacyXmlTCC
         /// Writes the resources as a tcx:Context document. Each resource becomes a gui element
         /// named after its control type; resources with no control type are left out.
         /// </summary>
-        public static string ReadXml(IEnumerable<ITopCatResource> topCatResources)
+        public static string WriteXml(IEnumerable<ITopCatResource> topCatResources)
         {
             var resourcesElement = new XElement(XmlNamespacesForTcc.TcxNamespace + "Resources");
             var controlType = string.Empty;
