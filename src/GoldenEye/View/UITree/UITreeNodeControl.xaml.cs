@@ -42,7 +42,7 @@ namespace GoldenEye.View.UITree
         /// Wired to MouseDoubleClick. Marking it handled keeps the double click from reaching the
         /// tree.
         /// </summary>
-        private void StackTreeNodeMouseLeftButtonUp(object sender, MouseButtonEventArgs e)
+        private void StackTreeNodeMouseDoubleClick(object sender, MouseButtonEventArgs e)
         {
             EditNode();
             e.Handled = true;
