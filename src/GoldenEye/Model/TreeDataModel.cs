@@ -130,7 +130,7 @@ namespace GoldenEye.Model
       {
          get
          {
-            return this.TreeNodes.Any(node => node.Checked.Equals(false) == false);
+            return this.TreeNodes.Any(node => node.Checked != false);
          }
       }
 
@@ -408,7 +408,7 @@ namespace GoldenEye.Model
       /// <param name="text"> SearchProperty in the TreeNode</param>
       private void ExtractAndCountMacrosInSearchProperty(string text)
       {
-         if (text is string)
+         if (text != null)
          {
             string tempValue = PropertyValidator.GetTopCatProperty(text).ToLower();
             if (!string.IsNullOrEmpty(tempValue) && !this.fTopcatSearchPropertyMacro.ContainsKey(tempValue))
@@ -795,7 +795,7 @@ namespace GoldenEye.Model
 
          foreach (AutomationTreeNode childNode in automationTreeNode.Children)
          {
-            ITopCatResource itopCatResource = new TopCatResource((IUIAutomationElement)childNode.UiAutomationElement) { ReferenceContainer = treeNode.CurrentTopCatResource, UIAutomationElement = childNode.UiAutomationElement };
+            ITopCatResource itopCatResource = new TopCatResource(childNode.UiAutomationElement) { ReferenceContainer = treeNode.CurrentTopCatResource, UIAutomationElement = childNode.UiAutomationElement };
 
             var currentNode = new UINodeDataModel { CurrentTopCatResource = itopCatResource };
             this.fAllCapturedTreeNodesTopCatResourcesList.Add(itopCatResource);

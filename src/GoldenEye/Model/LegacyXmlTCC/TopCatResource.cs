@@ -79,9 +79,9 @@ namespace GoldenEye.Model.LegacyXmlTCC
                 var runtimeId = string.Empty;
                 // The runtime id is joined with no separator, so {42, 7} and {4, 27} both give
                 // "427"; it serves only as a quick identity test in Equals.
-                foreach (var runTimeId in automationElement.GetRuntimeId())
+                foreach (var runtimeIdPart in automationElement.GetRuntimeId())
                 {
-                    runtimeId += runTimeId;
+                    runtimeId += runtimeIdPart;
                 }
                 RuntimeId = runtimeId;
             }
@@ -111,19 +111,16 @@ namespace GoldenEye.Model.LegacyXmlTCC
                     OrgAutomationId = string.Empty;
                     AutomationId = fAutomationElementUnmanaged.CurrentAutomationId;
                     OrgAutomationId = fAutomationElementUnmanaged.CurrentAutomationId;
-                    var rawControlTypeId = 0;
                     // When the control type id cannot be read or converted, ControlType stays null
                     // and the serializer skips this resource.
                     try
                     {
-                        rawControlTypeId = fAutomationElementUnmanaged.CurrentControlType;
-                        ControlType = Common.Common.ConvertAutomationComControlIdToControlType(rawControlTypeId);
+                        ControlType = Common.Common.ConvertAutomationComControlIdToControlType(fAutomationElementUnmanaged.CurrentControlType);
                     }
                     catch (Exception)
                     {
                     }
-                    var runtimeId = automationElement.GetRuntimeId().Aggregate(string.Empty, (current, runTimeId) => current + runTimeId);
-                    RuntimeId = runtimeId;
+                    RuntimeId = automationElement.GetRuntimeId().Aggregate(string.Empty, (runtimeId, runtimeIdPart) => runtimeId + runtimeIdPart);
                 }
                 catch (Exception)
                 {

@@ -24,18 +24,14 @@ namespace GoldenEye.Model.LegacyXmlTCC
                 // XElement.Value joins the text of all descendants, so a placeholder inside a
                 // nested element is found again for each ancestor; the ContainsKey check stops it
                 // from being added twice.
-                var source = element.Value;
-                var run = ExtractProperty(source, properties);
-                if (run)
+                if (ExtractProperty(element.Value, properties))
                 {
                     result = true;
                 }
 
                 foreach (var attribute in element.Attributes())
                 {
-                    var value = attribute.Value;
-                    var ext = ExtractProperty(value, properties);
-                    if (ext)
+                    if (ExtractProperty(attribute.Value, properties))
                     {
                         result = true;
                     }

@@ -78,17 +78,14 @@ namespace GoldenEye.Model.LegacyXmlTCC
             XElement contextElement = new XElement(XmlNamespacesForTcc.TcxNamespace + "Context", XmlNamespacesForTcc.TcxAttribute, XmlNamespacesForTcc.GuiAttribute);
             contextElement.Add(resourcesElement);
 
-            var value = contextElement.Value;
             // Value covers only text content, not attributes. The invalid characters are removed
             // from each text node, so the resource elements stay.
-            if (!IsValidXmlString(value))
+            if (!IsValidXmlString(contextElement.Value))
             {
                 contextElement.DescendantNodes().OfType<XText>().ToList().ForEach(text => text.Value = RemoveInvalidXmlChars(text.Value));
             }
 
-            var xml = contextElement.ToString();
-            
-            return xml;
+            return contextElement.ToString();
         }
 
         private static string RemoveInvalidXmlChars(string xmlText)

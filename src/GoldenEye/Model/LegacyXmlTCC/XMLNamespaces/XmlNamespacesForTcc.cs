@@ -14,8 +14,7 @@ namespace GoldenEye.Model.LegacyXmlTCC.XMLNamespaces
         {
             get
             {
-                XAttribute xl = new XAttribute(XNamespace.Xmlns + "gui", @"http://tools.example/topcat/schemas/tools/gui-automation");
-                return xl;
+                return new XAttribute(XNamespace.Xmlns + "gui", @"http://tools.example/topcat/schemas/tools/gui-automation");
             }
         }
 
@@ -23,8 +22,7 @@ namespace GoldenEye.Model.LegacyXmlTCC.XMLNamespaces
         {
             get
             {
-                XNamespace xl = @"http://tools.example/topcat/schemas/tools/gui-automation";
-                return xl;
+                return @"http://tools.example/topcat/schemas/tools/gui-automation";
             }
         }
 
@@ -32,8 +30,7 @@ namespace GoldenEye.Model.LegacyXmlTCC.XMLNamespaces
         {
             get
             {
-                XAttribute xl = new XAttribute(XNamespace.Xmlns + "tcx", @"http://tools.example/topcat/schemas/framework");
-                return xl;
+                return new XAttribute(XNamespace.Xmlns + "tcx", @"http://tools.example/topcat/schemas/framework");
             }
         }
 
@@ -41,8 +38,7 @@ namespace GoldenEye.Model.LegacyXmlTCC.XMLNamespaces
         {
             get
             {
-                XNamespace xl = @"http://tools.example/topcat/schemas/framework";
-                return xl;
+                return @"http://tools.example/topcat/schemas/framework";
             }
         }
 
@@ -52,10 +48,7 @@ namespace GoldenEye.Model.LegacyXmlTCC.XMLNamespaces
         /// </summary>
         public static XmlNamespaceManager NamespaceManager(XContainer topCatConfiguration)
         {
-            XmlNamespaceManager manager = null;
-
-            XPathNavigator Navigator = topCatConfiguration.CreateNavigator();
-            manager = new XmlNamespaceManager(Navigator.NameTable);
+            XmlNamespaceManager manager = new XmlNamespaceManager(topCatConfiguration.CreateNavigator().NameTable);
             manager.AddNamespace("tcx", @"http://tools.example/topcat/schemas/framework");
             manager.AddNamespace("gui", GuiNamespace.ToString());
             return manager;
