@@ -337,7 +337,7 @@ namespace GoldenEye.Model
       {
          foreach (ITopCatResource capturedTopCatResource in this.fAllCapturedTreeNodesTopCatResourcesList)
          {
-            ITopCatResource tbrTopCatResource = null;
+            ITopCatResource toBeRemovedTopCatResource = null;
             foreach (ITopCatResource loadedResource in allLoadedTreeNodesTopCatResourcesList)
             {
                if (loadedResource.Equals(capturedTopCatResource))
@@ -351,7 +351,7 @@ namespace GoldenEye.Model
                      }
                   }
 
-                  tbrTopCatResource = loadedResource;
+                  toBeRemovedTopCatResource = loadedResource;
                   capturedTopCatResource.Checked = true;
                   if (PropertyValidator.DoesContainProperty(loadedResource.TcxID))
                   {
@@ -376,9 +376,9 @@ namespace GoldenEye.Model
                }
             }
 
-            if (tbrTopCatResource != null)
+            if (toBeRemovedTopCatResource != null)
             {
-               allLoadedTreeNodesTopCatResourcesList.Remove(tbrTopCatResource);
+               allLoadedTreeNodesTopCatResourcesList.Remove(toBeRemovedTopCatResource);
             }
          }
       }
@@ -410,10 +410,10 @@ namespace GoldenEye.Model
       {
          if (text != null)
          {
-            string tempValue = PropertyValidator.GetTopCatProperty(text).ToLower();
-            if (!string.IsNullOrEmpty(tempValue) && !this.fTopcatSearchPropertyMacro.ContainsKey(tempValue))
+            string macro = PropertyValidator.GetTopCatProperty(text).ToLower();
+            if (!string.IsNullOrEmpty(macro) && !this.fTopcatSearchPropertyMacro.ContainsKey(macro))
             {
-               this.fTopcatSearchPropertyMacro.Add(tempValue, tempValue);
+               this.fTopcatSearchPropertyMacro.Add(macro, macro);
             }
          }
 
@@ -461,11 +461,11 @@ namespace GoldenEye.Model
       // re generate the TcxIDs in case the user switches to legacy format. Don't use a standard command here because we don't know if it can be re executed without side effects.
       private void GenerateReadableTcxIds()
       {
-         foreach (ITopCatResource ITopCatResource in this.fAllCapturedTreeNodesTopCatResourcesList)
+         foreach (ITopCatResource topCatResource in this.fAllCapturedTreeNodesTopCatResourcesList)
          {
-            if (!ITopCatResource.HasUserModifiedId)
+            if (!topCatResource.HasUserModifiedId)
             {
-               ITopCatResource.TcxID = this.UseLegacyControlIDFormat ? new ReadableIdLegacy(ITopCatResource).ReadableId : new ReadableIdImproved(ITopCatResource).ReadableId;
+               topCatResource.TcxID = this.UseLegacyControlIDFormat ? new ReadableIdLegacy(topCatResource).ReadableId : new ReadableIdImproved(topCatResource).ReadableId;
             }
          }
 
@@ -499,21 +499,21 @@ namespace GoldenEye.Model
 
       private void AddDuplicateNodesLabelToDuplicateTcxIDs(ObservableCollection<ITopCatResource> allCapturedTopCatResourcesList)
       {
-         var fFlatAllTreeNodesForAccessibility = new Dictionary<string, List<ITopCatResource>>();
+         var allTreeNodesForDuplicateLabel = new Dictionary<string, List<ITopCatResource>>();
 
-         foreach (ITopCatResource ITopCatResource in allCapturedTopCatResourcesList)
+         foreach (ITopCatResource topCatResource in allCapturedTopCatResourcesList)
          {
-            string key = this.UseLegacyControlIDFormat ? ITopCatResource.TcxID + ITopCatResource.ControlType : ITopCatResource.TcxID;
+            string key = this.UseLegacyControlIDFormat ? topCatResource.TcxID + topCatResource.ControlType : topCatResource.TcxID;
 
-            if (!fFlatAllTreeNodesForAccessibility.ContainsKey(key))
+            if (!allTreeNodesForDuplicateLabel.ContainsKey(key))
             {
-               fFlatAllTreeNodesForAccessibility[key] = new List<ITopCatResource>();
+               allTreeNodesForDuplicateLabel[key] = new List<ITopCatResource>();
             }
 
-            fFlatAllTreeNodesForAccessibility[key].Add(ITopCatResource);
+            allTreeNodesForDuplicateLabel[key].Add(topCatResource);
          }
 
-         foreach (KeyValuePair<string, List<ITopCatResource>> item in fFlatAllTreeNodesForAccessibility)
+         foreach (KeyValuePair<string, List<ITopCatResource>> item in allTreeNodesForDuplicateLabel)
          {
             if (item.Value.Count > 1)
             {
@@ -539,15 +539,15 @@ namespace GoldenEye.Model
          {
             var identicalSiblingsDict = new Dictionary<string, List<ITopCatResource>>();
 
-            foreach (ITopCatResource children in tree.Value)
+            foreach (ITopCatResource child in tree.Value)
             {
-               string key = children.SearchPropertyComboId;
+               string key = child.SearchPropertyComboId;
                if (!identicalSiblingsDict.ContainsKey(key))
                {
                   identicalSiblingsDict[key] = new List<ITopCatResource>();
                }
 
-               identicalSiblingsDict[key].Add(children);
+               identicalSiblingsDict[key].Add(child);
             }
 
             foreach (var duplicateNode in identicalSiblingsDict.Where(child => child.Value.Count > 1))
@@ -609,16 +609,16 @@ namespace GoldenEye.Model
 
          var allTreeNodesForDuplicateId = new Dictionary<string, List<ITopCatResource>>();
 
-         foreach (ITopCatResource ITopCatResource in this.fAllCapturedTreeNodesTopCatResourcesList)
+         foreach (ITopCatResource topCatResource in this.fAllCapturedTreeNodesTopCatResourcesList)
          {
-            ITopCatResource.HasDuplicateTcxID = false;
+            topCatResource.HasDuplicateTcxID = false;
 
-            if (!allTreeNodesForDuplicateId.ContainsKey(ITopCatResource.TcxID))
+            if (!allTreeNodesForDuplicateId.ContainsKey(topCatResource.TcxID))
             {
-               allTreeNodesForDuplicateId[ITopCatResource.TcxID] = new List<ITopCatResource>();
+               allTreeNodesForDuplicateId[topCatResource.TcxID] = new List<ITopCatResource>();
             }
 
-            allTreeNodesForDuplicateId[ITopCatResource.TcxID].Add(ITopCatResource);
+            allTreeNodesForDuplicateId[topCatResource.TcxID].Add(topCatResource);
          }
 
          foreach (KeyValuePair<string, List<ITopCatResource>> item in allTreeNodesForDuplicateId)
@@ -672,9 +672,9 @@ namespace GoldenEye.Model
          this.RaiseCaptureStatusMessageEvent(Common.Properties.Resources.MessageOnCaptureStatusMessageEventUITreeDisplay, Common.Properties.Resources.MessageOnCaptureStatusMessageEventDoingStatus, string.Empty);
 
          // fill tree view for regular rendering
-         foreach (ITopCatResource ITopCatResource in this.fAllCapturedTreeNodesTopCatResourcesList)
+         foreach (ITopCatResource topCatResource in this.fAllCapturedTreeNodesTopCatResourcesList)
          {
-            this.TreeNodes.Add(new UINodeDataModel { CurrentTopCatResource = ITopCatResource });
+            this.TreeNodes.Add(new UINodeDataModel { CurrentTopCatResource = topCatResource });
          }
 
          if (this.TreeDataModelNewRootNodeAddEvent != null)
@@ -701,9 +701,9 @@ namespace GoldenEye.Model
             Console.WriteLine("{0},{1},{2}", depthLevel, rootElement.Current.ControlType.ProgrammaticName, rootElement.Current.ClassName);
             while (firstSiblingForTreeWalk != null)
             {
-               ITopCatResource itopCatResource = new TopCatResource(firstSiblingForTreeWalk) { ReferenceContainer = treeNode.CurrentTopCatResource };
-               var currentNode = new UINodeDataModel { CurrentTopCatResource = itopCatResource };
-               this.fAllCapturedTreeNodesTopCatResourcesList.Add(itopCatResource);
+               ITopCatResource topCatResource = new TopCatResource(firstSiblingForTreeWalk) { ReferenceContainer = treeNode.CurrentTopCatResource };
+               var currentNode = new UINodeDataModel { CurrentTopCatResource = topCatResource };
+               this.fAllCapturedTreeNodesTopCatResourcesList.Add(topCatResource);
 
                this.RaiseCaptureStatusMessageEvent(Common.Properties.Resources.MessageOnCaptureStatusMessageEventUITreeWalk, this.fAllCapturedTreeNodesTopCatResourcesList.Count + Common.Properties.Resources.MessageOnCaptureStatusMessageEventStatus, string.Empty);
 
@@ -769,9 +769,9 @@ namespace GoldenEye.Model
          this.CheckForDuplicateTcxIDs();
 
          this.RaiseCaptureStatusMessageEvent(Common.Properties.Resources.MessageOnCaptureStatusMessageEventUITreeDisplay, Common.Properties.Resources.MessageOnCaptureStatusMessageEventDoingStatus, string.Empty);
-         foreach (ITopCatResource ITopCatResource in this.fAllCapturedTreeNodesTopCatResourcesList)
+         foreach (ITopCatResource topCatResource in this.fAllCapturedTreeNodesTopCatResourcesList)
          {
-            this.TreeNodes.Add(new UINodeDataModel { CurrentTopCatResource = ITopCatResource });
+            this.TreeNodes.Add(new UINodeDataModel { CurrentTopCatResource = topCatResource });
          }
 
          if (this.TreeDataModelNewRootNodeAddEvent != null)
@@ -795,10 +795,10 @@ namespace GoldenEye.Model
 
          foreach (AutomationTreeNode childNode in automationTreeNode.Children)
          {
-            ITopCatResource itopCatResource = new TopCatResource(childNode.UiAutomationElement) { ReferenceContainer = treeNode.CurrentTopCatResource, UIAutomationElement = childNode.UiAutomationElement };
+            ITopCatResource topCatResource = new TopCatResource(childNode.UiAutomationElement) { ReferenceContainer = treeNode.CurrentTopCatResource, UIAutomationElement = childNode.UiAutomationElement };
 
-            var currentNode = new UINodeDataModel { CurrentTopCatResource = itopCatResource };
-            this.fAllCapturedTreeNodesTopCatResourcesList.Add(itopCatResource);
+            var currentNode = new UINodeDataModel { CurrentTopCatResource = topCatResource };
+            this.fAllCapturedTreeNodesTopCatResourcesList.Add(topCatResource);
 
             currentNode.CurrentTopCatResource.ProviderType = UITechnology.MicrosoftUIAutomationAPI.ToString();
             currentNode.HighlightIfDepthHits = childNode.HighlightIfDepthHits;

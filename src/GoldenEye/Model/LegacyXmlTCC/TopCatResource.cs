@@ -488,16 +488,16 @@ namespace GoldenEye.Model.LegacyXmlTCC
         /// </summary>
         private string ReplaceProperties(string value, Dictionary<string, string> properties)
         {
-            var align = value;
+            var replaced = value;
             foreach (var property in properties)
             {
                 if (property.Key != null && property.Value != null)
                 {
-                    align = align.Replace(property.Key, property.Value);
+                    replaced = replaced.Replace(property.Key, property.Value);
                 }
             }
 
-            return align;
+            return replaced;
         }
     }
 }
